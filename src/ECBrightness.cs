@@ -116,7 +116,7 @@ namespace Advantech.Win32.Driver
             // Result stays false.
             if (handle != (IntPtr)INVALID_HANDLE_VALUE)
             {
-                uint d = 0;
+                uint bytesReturned = 0;
                 // The buffer size comes from the struct, 12 bytes, and the same size is given to
                 // the driver as the output length.
                 IntPtr pBuffer = System.Runtime.InteropServices.Marshal.AllocHGlobal(
@@ -131,7 +131,7 @@ namespace Advantech.Win32.Driver
                 {
                     Result = CommFunction.DeviceIoControl(handle,
                     ECBRICTL.IOCTL_EC_BRIGHTNESS_GET, IntPtr.Zero, 0, pBuffer,
-                     (uint)System.Runtime.InteropServices.Marshal.SizeOf(Values), ref d, IntPtr.Zero);
+                     (uint)System.Runtime.InteropServices.Marshal.SizeOf(Values), ref bytesReturned, IntPtr.Zero);
 
                     // The buffer is read back whether or not the call succeeded, so Values is
                     // overwritten even on failure.
@@ -170,7 +170,7 @@ namespace Advantech.Win32.Driver
 
             if (handle != (IntPtr)INVALID_HANDLE_VALUE)
             {
-                uint d = 0;
+                uint bytesReturned = 0;
                 IntPtr pBuffer = System.Runtime.InteropServices.Marshal.AllocHGlobal(
                     System.Runtime.InteropServices.Marshal.SizeOf(Value));
                 // The value is written as 4 bytes. The cast to int keeps the bit pattern of values
@@ -184,7 +184,7 @@ namespace Advantech.Win32.Driver
                 {
                     Result = CommFunction.DeviceIoControl(handle,
                     ECBRICTL.IOCTL_EC_BRIGHTNESS_SET, pBuffer,
-                     (uint)System.Runtime.InteropServices.Marshal.SizeOf(Value), IntPtr.Zero, 0, ref d, IntPtr.Zero);
+                     (uint)System.Runtime.InteropServices.Marshal.SizeOf(Value), IntPtr.Zero, 0, ref bytesReturned, IntPtr.Zero);
                 }
                 finally
                 {
@@ -226,7 +226,7 @@ namespace Advantech.Win32.Driver
 
             if (handle != (IntPtr)INVALID_HANDLE_VALUE)
             {
-                uint d = 0;
+                uint bytesReturned = 0;
                 IntPtr pBuffer = System.Runtime.InteropServices.Marshal.AllocHGlobal(
                     System.Runtime.InteropServices.Marshal.SizeOf(config));
                 if (pBuffer == null)
@@ -240,7 +240,7 @@ namespace Advantech.Win32.Driver
                     Result = CommFunction.DeviceIoControl(handle,
                     ECBRICTL.IOCTL_EC_BRIGHTNESS_CONFIG_GET, pBuffer,
                      (uint)System.Runtime.InteropServices.Marshal.SizeOf(config), pBuffer,
-                     (uint)System.Runtime.InteropServices.Marshal.SizeOf(config), ref d, IntPtr.Zero);
+                     (uint)System.Runtime.InteropServices.Marshal.SizeOf(config), ref bytesReturned, IntPtr.Zero);
 
                     config = (EC_BRIGHTNESS_CONFIG)System.Runtime.InteropServices.Marshal.PtrToStructure
                                                     (pBuffer, typeof(EC_BRIGHTNESS_CONFIG));
@@ -268,7 +268,7 @@ namespace Advantech.Win32.Driver
 
             if (handle != (IntPtr)INVALID_HANDLE_VALUE)
             {
-                uint d = 0;
+                uint bytesReturned = 0;
                 IntPtr pBuffer = System.Runtime.InteropServices.Marshal.AllocHGlobal(
                     System.Runtime.InteropServices.Marshal.SizeOf(config));
                 if (pBuffer == null)
@@ -279,7 +279,7 @@ namespace Advantech.Win32.Driver
                 {
                     Result = CommFunction.DeviceIoControl(handle,
                     ECBRICTL.IOCTL_EC_BRIGHTNESS_CONFIG_SET, pBuffer,
-                     (uint)System.Runtime.InteropServices.Marshal.SizeOf(config), IntPtr.Zero, 0, ref d, IntPtr.Zero);
+                     (uint)System.Runtime.InteropServices.Marshal.SizeOf(config), IntPtr.Zero, 0, ref bytesReturned, IntPtr.Zero);
                 }
                 finally
                 {
